@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using CALVARA.DataAccessLayer;
+using CALVARA.DataHelper.LinqHelper.Infrastructure;
+using CALVARA.DataHelper.SQLHelper;
+using CALVARA.DataTransferObjects.Admin;
+using CALVARA.Entity;
+
+namespace CALVARA.Provider
+{
+    public class StatisticProvider : ProviderBase
+    {
+        private readonly ITB_ThongKeDAL _statisticDAL;
+        private readonly SQLSupport SqlSupport = new SQLSupport();
+
+        public StatisticProvider(string connectionString = "") : base(connectionString)
+        {
+            _statisticDAL = new TB_ThongKeDAL(DatabaseFactory);
+        }
+
+        public DataTable TableThongKe()
+        {
+            try
+            {
+                var dt = SqlSupport.ExecuteDataset(false, CommandType.StoredProcedure, "spThongKe_Edit").Tables[0];
+                return dt;
+            }
+            catch (Exception ex)
+            {
+                // Only the message is passed on, not the original exception type or stack trace.
+                throw new ProviderException(ex.Message);
+            }
+        }
+
+        public IList<StatisticDto> ThongKe()
+        {
+            try
+            {
+                var query = _statisticDAL.GetAll();
+                int count = query.Count();
+                // With no records there is no latest one to compare, so the first visit opens a
+                // record.
+                if (count == 0)
+                {
+                    _statisticDAL.Add(new TB_ThongKe() { SoTruyCap = 1, ThoiGian = DateTime.Now });
+                }
+                else
+                {
+                    var last = query.LastOrDefault();
+                    // Only the latest record is compared with today's date, so the first visit of
+                    // a new day opens a fresh record at 1 instead of extending yesterday's count.
+                    if (last.ThoiGian.Date == DateTime.Now.Date)
+                    {
+                        last.SoTruyCap += 1;
+                        // The time moves to this visit but keeps today's date, so later visits
+                        // today still match this record.
+                        last.ThoiGian = DateTime.Now;
+                    }
+                    else
+                    {
+                        _statisticDAL.Add(new TB_ThongKe() { SoTruyCap = 1, ThoiGian = DateTime.Now });
+                    }
+                    var repo = query.FirstOrDefault(tk => tk.ThoiGian.Date == DateTime.Now.Date.AddDays(-1));
+                    return null;
+                }
+            }
+            catch (Exception ex)
+            {
+                throw new ProviderException(ex.Message);
+            }
+            return null;
+        }
+    }
+}
