@@ -62,7 +62,7 @@ namespace CALVARA.Provider
                 var banIP = _banIPDAL.GetById(banIPDto.IP);
                 if (banIP == null)
                 {
-                    banIP = new BanIP();
+                    banIP = new BanIP { IP = banIPDto.IP };
                     _banIPDAL.Add(banIP);
                 }
                 else

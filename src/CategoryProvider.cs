@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.Linq;
-using System.Web.Caching;
 using CALVARA.DataAccessLayer;
 using CALVARA.Entity;
 using CALVARA.DataTransferObjects.Admin;
@@ -10,6 +9,7 @@ using CALVARA.Library;
 using CALVARA.Library.Web;
 using CALVARA.Library.FileHelpers;
 using System.IO;
+using SettingsManager = CALVARA.Library.SettingsManager;
 
 namespace CALVARA.Provider
 {
@@ -222,7 +222,7 @@ namespace CALVARA.Provider
                 }
                 else
                 {
-                    categoryLanguage = new CategoryLanguage();
+                    categoryLanguage = new CategoryLanguage { LanguageId = dto.LanguageId };
 
                     if (item == null)
                     {
@@ -360,7 +360,7 @@ namespace CALVARA.Provider
 
             var useTrash = _webconfigDAL.GetAll().Where(e => e.CompanyId == companyId).Select(e => e.UseTrash).FirstOrDefault();
 
-            if (useTrash)
+            if (!useTrash)
                 Clear(ids, user, companyId);
             else
             {

@@ -11,6 +11,9 @@ using CALVARA.Library.Images;
 using CALVARA.Library.Web;
 using CALVARA.Entity;
 using CALVARA.DataTransferObjects.Admin.Library;
+using SettingsManager = CALVARA.Library.SettingsManager;
+using Ultility = CALVARA.Library.Ultility;
+using File = System.IO.File;
 
 namespace CALVARA.Provider
 {
@@ -44,7 +47,7 @@ namespace CALVARA.Provider
 
         public List<ColorDto> GetAllColor(int companyId, int Skip = 0, int Take = 0)
         {
-            var products = _colorDAL.GetAll().Where(e=>e.Item.CompanyId == companyId).Select(entity => new ColorDto
+            IQueryable<ColorDto> products = _colorDAL.GetAll().Where(e=>e.Item.CompanyId == companyId).Select(entity => new ColorDto
                                                                           {
                                                                               Id = entity.Id,
                                                                               Description = entity.Description,
@@ -178,7 +181,7 @@ namespace CALVARA.Provider
 
         public List<StyleDto> GetAllStyle(int companyId, int Skip = 0, int Take = 0)
         {
-            var products = _styleDAL.GetAll().Where(e=>e.Item.CompanyId == companyId).Select(entity => new StyleDto
+            IQueryable<StyleDto> products = _styleDAL.GetAll().Where(e=>e.Item.CompanyId == companyId).Select(entity => new StyleDto
             {
                 Id = entity.Id,
                 Description = entity.Description,

@@ -12,6 +12,7 @@ using CALVARA.DataTransferObjects.Admin;
 using CALVARA.Library.Images;
 using CALVARA.Library;
 using File = System.IO.File;
+using Ultility = CALVARA.Library.Ultility;
 
 namespace CALVARA.Provider
 {

@@ -11,6 +11,8 @@ using CALVARA.Entity;
 using CALVARA.Library;
 using CALVARA.Library.FileHelpers;
 using CALVARA.Library.Web;
+using SettingsManager = CALVARA.Library.SettingsManager;
+using File = System.IO.File;
 
 namespace CALVARA.Provider
 {

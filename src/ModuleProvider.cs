@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using CALVARA.DataAccessLayer;
-using CALVARA.DataHelper.LinqHelper.Common;
 using CALVARA.DataTransferObjects;
 using CALVARA.DataTransferObjects.Admin;
 using CALVARA.Entity;
-using CALVARA.Library.Data.Utils;
 
 namespace CALVARA.Provider
 {

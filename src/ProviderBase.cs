@@ -8,8 +8,6 @@ using CALVARA.DataHelper.LinqHelper.Infrastructure;
 using CALVARA.Library;
 using CALVARA.Library.Web;
 using CALVARA.Library.SettingsManager;
-using CALVARA.DataHelper.LinqHelper.Transaction;
-using CALVARA.Library.Roles;
 
 namespace CALVARA.Provider
 {
@@ -55,7 +53,7 @@ namespace CALVARA.Provider
             DisposeCore();
         }
 
-        protected ProviderBase() : this(null) { }
+        protected ProviderBase() : this((string)null) { }
 
         protected void DisposeCore()
         {

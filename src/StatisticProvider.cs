@@ -40,15 +40,16 @@ namespace CALVARA.Provider
             {
                 var query = _statisticDAL.GetAll();
                 int count = query.Count();
+                TB_ThongKe last = null, repo = null;
                 // With no records there is no latest one to compare, so the first visit opens a
                 // record.
                 if (count == 0)
                 {
-                    _statisticDAL.Add(new TB_ThongKe() { SoTruyCap = 1, ThoiGian = DateTime.Now });
+                    _statisticDAL.Add(last = new TB_ThongKe() { SoTruyCap = 1, ThoiGian = DateTime.Now });
                 }
                 else
                 {
-                    var last = query.LastOrDefault();
+                    last = query.OrderBy(tk => tk.Id).LastOrDefault();
                     // Only the latest record is compared with today's date, so the first visit of
                     // a new day opens a fresh record at 1 instead of extending yesterday's count.
                     if (last.ThoiGian.Date == DateTime.Now.Date)
@@ -60,17 +61,18 @@ namespace CALVARA.Provider
                     }
                     else
                     {
-                        _statisticDAL.Add(new TB_ThongKe() { SoTruyCap = 1, ThoiGian = DateTime.Now });
+                        _statisticDAL.Add(last = new TB_ThongKe() { SoTruyCap = 1, ThoiGian = DateTime.Now });
                     }
-                    var repo = query.FirstOrDefault(tk => tk.ThoiGian.Date == DateTime.Now.Date.AddDays(-1));
-                    return null;
+                    repo = query.FirstOrDefault(tk => tk.ThoiGian.Date == DateTime.Now.Date.AddDays(-1));
                 }
+                SaveChanges();
+                // Hôm nay và hôm qua (nếu có)
+                return new[] { last, repo }.Where(tk => tk != null).Select(tk => new StatisticDto { ThoiGian = tk.ThoiGian, SoTruyCap = tk.SoTruyCap }).ToList();
             }
             catch (Exception ex)
             {
                 throw new ProviderException(ex.Message);
             }
-            return null;
         }
     }
 }

@@ -7,12 +7,13 @@ using CALVARA.DataAccessLayer;
 using CALVARA.DataHelper.LinqHelper.Infrastructure;
 using CALVARA.DataSource;
 using CALVARA.DataTransferObjects.Admin.template;
-using CALVARA.DataTransferObjects.Admin.userAgent;
 using CALVARA.Entity;
 using CALVARA.Library;
 using CALVARA.Library.FileHelpers;
 using CALVARA.Library.Images;
 using CALVARA.Library.Web;
+using Ultility = CALVARA.Library.Ultility;
+using File = System.IO.File;
 
 namespace CALVARA.Provider
 {
@@ -256,7 +257,7 @@ namespace CALVARA.Provider
                     {
                         // kiểm tra nếu thiết kế được sử dụng chờ user xóa trước đó thì sẽ k cho xóa
                         var isHas = _companyTemplateDAL.GetMany(c => c.TemplateName.ToLower() == item.ToLower());
-                        if (isHas != null)
+                        if (isHas.Any(c => c.CompanyId != 2))
                         {
                             throw new ProviderException(_languageHelper["DeleteTemplateUsing"]);
                         }

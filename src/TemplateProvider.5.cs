@@ -4,9 +4,6 @@ using System.Linq;
 using CALVARA.Entity;
 using CALVARA.DataAccessLayer;
 using CALVARA.DataTransferObjects.Admin.template;
-using CALVARA.DataTransferObjects.Admin.components;
-using CALVARA.DataTransferObjects.Component.template;
-using CALVARA.Provider.Component.template;
 namespace CALVARA.Provider
 {
     public partial class TemplateProvider:ProviderBase

@@ -1,6 +1,5 @@
 using System.Linq;
 using CALVARA.DataAccessLayer;
-using CALVARA.DataHelper.LinqHelper.Helper;
 using CALVARA.DataTransferObjects;
 using CALVARA.DataTransferObjects.Admin.Config;
 using CALVARA.Entity;
@@ -10,6 +9,9 @@ using CALVARA.Library.Web;
 using System.Collections.Generic;
 using System;
 using System.IO;
+using SettingsManager = CALVARA.Library.SettingsManager;
+using Ultility = CALVARA.Library.Ultility;
+using Microsoft.EntityFrameworkCore;
 
 namespace CALVARA.Provider
 {
@@ -39,7 +41,7 @@ namespace CALVARA.Provider
         {
             var dto = new AgentConfigDto();
             dto.FreeDay = SettingsManager.AppSettings.FreeDay;
-            dto.Id = Ultility.EnCode(DatabaseFactory.Get().Database.Connection.ConnectionString, dto.FreeDay);
+            dto.Id = Ultility.EnCode(DatabaseFactory.Get().Database.GetDbConnection().ConnectionString, dto.FreeDay);
             return dto;
         }
 
@@ -223,7 +225,7 @@ namespace CALVARA.Provider
                     IOStream.SaveByteArrayToFile(PhysicalPath(folderPath, fileName), dto.SiteMapByte);
                 }
             }
-            SaveChanges(isUpdate: true);
+            SaveChanges();
         }
 
         #endregion

@@ -1,0 +1,8 @@
+namespace CALVARA.DataTransferObjects.Admin
+{
+    public class CategoryTypeDto
+    {
+        public string Id { get; set; }
+        public string TypeName { get; set; }
+    }
+}

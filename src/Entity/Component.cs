@@ -1,0 +1,9 @@
+using System;
+
+namespace CALVARA.Entity
+{
+    public partial class Component
+    {
+        public string ComponentName { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace CALVARA.Entity
+{
+    public partial class LinkLanguage
+    {
+        public int LinkId { get; set; }
+        public string LanguageId { get; set; }
+        public string Title { get; set; }
+        public string Description { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace CALVARA.Entity
+{
+    public partial class TemplateSkin
+    {
+        public string TemplateName { get; set; }
+        public string SkinName { get; set; }
+        public string Summary { get; set; }
+    }
+}
