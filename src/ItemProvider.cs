@@ -378,7 +378,7 @@ namespace CALVARA.Provider
                 {
                     var item = new ItemImage
                     {
-                        ImageName = ToFileName(string.Format("{0:yyMMddhhmmss}", DateTime.Now) + dto.ImageExtension),
+                        ImageName = ToFileName(string.Format("{0:yyMMddhhmmssfff}", DateTime.Now) + dto.ImageExtension),
                     };
                     if (dto.ItemId > 0)
                         item.ItemId = dto.ItemId;

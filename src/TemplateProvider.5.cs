@@ -99,9 +99,7 @@ namespace CALVARA.Provider
                             modParam.ModuleSource = item.ModuleSource;
                             modParam.ParamName = item.ParamName;
                             modParam.Summary = item.Summary;
-                            // TemplateName is copied from the source param, so each copied param
-                            // keeps the source template's name.
-                            modParam.TemplateName = item.TemplateName;
+                            modParam.TemplateName = template.TemplateName;
                             modParam.Type = item.Type;
                             temMod.TemplateModuleParams.Add(modParam);
                         }

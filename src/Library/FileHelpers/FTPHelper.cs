@@ -34,7 +34,7 @@ namespace CALVARA.Library.FileHelpers
             var folder = string.Empty;
             foreach (var part in remoteFolder.Split(new[] { '/', '\\' }, System.StringSplitOptions.RemoveEmptyEntries))
             {
-                folder += part + "/";
+                folder += System.Uri.EscapeDataString(part) + "/";
                 try
                 {
                     Send(folder, WebRequestMethods.Ftp.MakeDirectory, null);
@@ -46,7 +46,8 @@ namespace CALVARA.Library.FileHelpers
                     if (response == null || response.StatusCode != FtpStatusCode.ActionNotTakenFileUnavailable) throw;
                 }
             }
-            Send(folder + Path.GetFileName(file), WebRequestMethods.Ftp.UploadFile, File.ReadAllBytes(file));
+            // Mã hóa từng phần của đường dẫn để tên như "a#b", "e%41", "..\x" lên máy chủ đúng như tên file
+            Send(folder + System.Uri.EscapeDataString(Path.GetFileName(file)), WebRequestMethods.Ftp.UploadFile, File.ReadAllBytes(file));
         }
 
         private void Send(string path, string method, byte[] data)
