@@ -121,8 +121,8 @@ namespace CALVARA.Provider.Tests
             var dto = new WebConfigProvider().GetConnection();
             Assert.Equal(30, dto.FreeDay);
             Assert.DoesNotContain("Password", dto.Id);
-            var plain = Encoding.UTF8.GetString(Convert.FromBase64String(dto.Id).Select(b => (byte)(b ^ dto.FreeDay)).ToArray());
-            Assert.Equal(Conn, plain);
+            Assert.Equal(CALVARA.Library.Ultility.EnCode(Conn, 30), dto.Id);
+            Assert.NotEqual(CALVARA.Library.Ultility.EnCode(Conn, 29), dto.Id);
         }
     }
 }
