@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using File = System.IO.File;
 using System.Linq;
 using CALVARA.DataAccessLayer.Data;
-using CALVARA.DataHelper.LinqHelper.Infrastructure;
 using CALVARA.DataTransferObjects.Admin;
 using CALVARA.Entity;
 using Microsoft.EntityFrameworkCore;
@@ -15,7 +13,7 @@ namespace CALVARA.Provider.Tests
     public class CategoryProviderTests
     {
         private static VITselneriaITEntities Db() =>
-            new DatabaseFactory<VITselneriaITEntities>(ConfigurationManager.ConnectionStrings["CALVARAConnectionString"].ConnectionString).Get();
+            TestData.Db().Get();
 
         private static void Reset(int company, bool? useTrash = null)
         {

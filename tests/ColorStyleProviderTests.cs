@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using CALVARA.DataAccessLayer;
-using CALVARA.DataAccessLayer.Data;
-using CALVARA.DataHelper.LinqHelper.Infrastructure;
 using CALVARA.DataTransferObjects.Admin.Library;
 using SkiaSharp;
 using Xunit;
@@ -16,15 +13,10 @@ namespace CALVARA.Provider.Tests
     {
         const string Link = "http://static.localhost/Upload/";
 
-        static DatabaseFactory<VITselneriaITEntities> Db()
-        {
-            return new DatabaseFactory<VITselneriaITEntities>(ConfigurationManager.ConnectionStrings["CALVARAConnectionString"].ConnectionString);
-        }
-
         // Xóa item và ảnh cũ của công ty
         static void Clean(int companyId)
         {
-            using (var f = Db())
+            using (var f = TestData.Db())
             {
                 new ItemDAL(f).Delete(e => e.CompanyId == companyId);
                 f.Get().SaveChanges();
@@ -50,7 +42,7 @@ namespace CALVARA.Provider.Tests
 
         static bool ItemExists(int id)
         {
-            using (var f = Db()) return f.Get().Set<CALVARA.Entity.Item>().Any(e => e.Id == id);
+            using (var f = TestData.Db()) return f.Get().Set<CALVARA.Entity.Item>().Any(e => e.Id == id);
         }
 
         [Fact]

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Linq;
 using System.Runtime.Caching;
 using CALVARA.DataAccessLayer;
-using CALVARA.DataAccessLayer.Data;
-using CALVARA.DataHelper.LinqHelper.Infrastructure;
 using CALVARA.DataTransferObjects.Admin;
 using CALVARA.Entity;
 using SkiaSharp;
@@ -17,12 +14,10 @@ namespace CALVARA.Provider.Tests
 {
     public class ItemProviderTests
     {
-        static DatabaseFactory<VITselneriaITEntities> Db() => new DatabaseFactory<VITselneriaITEntities>(ConfigurationManager.ConnectionStrings["CALVARAConnectionString"].ConnectionString);
-
         // count item đã đăng của công ty (Orders 5), item đầu là nhóm
         static List<int> Seed(int companyId, int count)
         {
-            using (var f = Db())
+            using (var f = TestData.Db())
             {
                 var dal = new ItemDAL(f);
                 dal.Delete(e => e.CompanyId == companyId);
@@ -33,8 +28,8 @@ namespace CALVARA.Provider.Tests
             }
         }
 
-        static Item Load(int id) { using (var f = Db()) return new ItemDAL(f).GetById(id); }
-        static int Count(int companyId) { using (var f = Db()) return new ItemDAL(f).GetAll().Count(e => e.CompanyId == companyId); }
+        static Item Load(int id) { using (var f = TestData.Db()) return new ItemDAL(f).GetById(id); }
+        static int Count(int companyId) { using (var f = TestData.Db()) return new ItemDAL(f).GetAll().Count(e => e.CompanyId == companyId); }
         static readonly byte[][] Png = { TestData.Png(2, 2) };
         static readonly string[] Ext = { ".png" };
 
@@ -53,7 +48,7 @@ namespace CALVARA.Provider.Tests
 
             Assert.True(p.Deletes(new List<int> { ids[0], ids[1] }, 201));
             Assert.Null(Load(ids[0]) ?? Load(ids[1]));
-            using (var f = Db()) Assert.False(f.Get().Set<Category>().Any(c => c.Id == ids[0]));
+            using (var f = TestData.Db()) Assert.False(f.Get().Set<Category>().Any(c => c.Id == ids[0]));
         }
 
         [Fact]
@@ -77,7 +72,7 @@ namespace CALVARA.Provider.Tests
             var cat = Seed(202, 1)[0];
             foreach (var type in new[] { "ALA", "ALI", "ALV", "DOC", "ART", "LIN", "PRO" })
                 new ItemProvider().QuickSave(type, cat, Png, new[] { type == "DOC" ? ".pdf" : ".png" }, "Q202 " + type, "mo ta", "vi", 202, "u");
-            using (var f = Db())
+            using (var f = TestData.Db())
                 Assert.Equal(new[] { "A Q202_ALA0.png Q202 ALA1", "I Q202_ALI0.png Q202 ALI1", "V Q202_ALV0.png Q202 ALV1", ".pdf Q202_DOC0.pdf Q202 DOC1", "Q202_ART0.png Q202 ART1", "Q202_LIN0.png Q202 LIN1", "Q202_PRO0.png Q202 PRO1" },
                     new ItemDAL(f).GetAll().Where(e => e.CompanyId == 202 && e.Id != cat).OrderBy(e => e.Id).ToList().Select(e => e.File != null
                     ? string.Join(" ", e.File.FileAudio != null ? "A" : e.File.FileVideo != null ? "V" : e.File.FileDocument?.Extension ?? "I", e.File.FileName, e.File.FileLanguages.Single().Title)

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Data;
 using System.Linq;
 using CALVARA.DataAccessLayer;
-using CALVARA.DataAccessLayer.Data;
-using CALVARA.DataHelper.LinqHelper.Infrastructure;
 using CALVARA.DataTransferObjects.Admin;
 using CALVARA.Entity;
 using Xunit;
@@ -16,7 +13,7 @@ namespace CALVARA.Provider.Tests
     {
         private static List<TB_ThongKe> Rows(Action<TB_ThongKeDAL> change = null)
         {
-            using (var factory = new DatabaseFactory<VITselneriaITEntities>(ConfigurationManager.ConnectionStrings["CALVARAConnectionString"].ConnectionString))
+            using (var factory = TestData.Db())
             {
                 var dal = new TB_ThongKeDAL(factory);
                 if (change != null) { change(dal); factory.Get().SaveChanges(); }

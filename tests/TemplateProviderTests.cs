@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Linq;
 using CALVARA.DataAccessLayer.Data;
 using CALVARA.DataTransferObjects.Admin.template;
@@ -13,7 +12,7 @@ namespace CALVARA.Provider.Tests;
 
 public class TemplateProviderTests
 {
-    static VITselneriaITEntities Db() => new(ConfigurationManager.ConnectionStrings["CALVARAConnectionString"].ConnectionString);
+    static VITselneriaITEntities Db() => TestData.Db().Get();
     static List<string> L(params string[] s) => s.ToList();
     static TemplateProvider P() => new TemplateProvider();
     static void Save(string name, bool pub = false, byte[] png = null) =>

@@ -18,6 +18,14 @@ namespace CALVARA.Provider.Tests
             get { return AppDomain.CurrentDomain.BaseDirectory.Replace("\\", "/"); }
         }
 
+        /// <summary>
+        /// Factory của ngữ cảnh dữ liệu theo chuỗi kết nối trong App.config
+        /// </summary>
+        public static DatabaseFactory<VITselneriaITEntities> Db()
+        {
+            return new DatabaseFactory<VITselneriaITEntities>(ConfigurationManager.ConnectionStrings["CALVARAConnectionString"].ConnectionString);
+        }
+
         public static byte[] Png(int width, int height)
         {
             using (var bitmap = new SKBitmap(width, height))
@@ -33,7 +41,7 @@ namespace CALVARA.Provider.Tests
         /// </summary>
         public static WebConfig AddWebConfig(int companyId, bool useTrash = false, string linkGoPublic = null)
         {
-            using (var factory = new DatabaseFactory<VITselneriaITEntities>(ConfigurationManager.ConnectionStrings["CALVARAConnectionString"].ConnectionString))
+            using (var factory = Db())
             {
                 var dal = new WebConfigDAL(factory);
                 dal.Delete(e => e.CompanyId == companyId);

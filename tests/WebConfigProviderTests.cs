@@ -3,8 +3,6 @@ using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Text;
-using CALVARA.DataAccessLayer.Data;
-using CALVARA.DataHelper.LinqHelper.Infrastructure;
 using CALVARA.DataTransferObjects.Admin.Config;
 using CALVARA.Entity;
 using Xunit;
@@ -23,7 +21,7 @@ namespace CALVARA.Provider.Tests
             File.Delete(TestData.BaseDir + companyId + "-sitemap.xml");
             File.Delete("/tmp/calvara-ftp/" + companyId + "-sitemap.xml");
             var id = TestData.AddWebConfig(companyId).Id;
-            using (var factory = new DatabaseFactory<VITselneriaITEntities>(Conn))
+            using (var factory = TestData.Db())
             {
                 var db = factory.Get();
                 db.Set<SEO>().RemoveRange(db.Set<SEO>().Where(e => e.CompanyId == companyId));
