@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.Linq;
+using System.Net;
 using CALVARA.DataAccessLayer;
 using CALVARA.Entity;
 using CALVARA.DataTransferObjects.Admin;
@@ -246,7 +247,7 @@ namespace CALVARA.Provider
                 if (dto.ImageByte != null && dto.ImageByte.Length > 0)
                 {
                     var imageName = string.Format("{0}-{1}{2}", CALVARA.Library.Ultility.ConvertToUnSign(dto.Title),
-                                                                string.Format("{0:yyMMddhhmmss}", DateTime.Now), dto.ImageExtension);
+                                                                string.Format("{0:yyMMddHHmmss}", DateTime.Now), dto.ImageExtension);
                     if (!IsPlainFileName(imageName))
                         throw new ProviderException("Tên file ảnh không hợp lệ");
 
@@ -469,18 +470,18 @@ namespace CALVARA.Provider
                     {
                         if (subCategoryTag != null)
                         {
-                            list += "<optgroup label='" + space + subcat.Title + "'>";
+                            list += "<optgroup label='" + space + WebUtility.HtmlEncode(subcat.Title) + "'>";
                             list += subCategoryTag;
                             list += "</optgroup>";
                         }
                         else
                         {
-                            list += "<option value=" + subcat.ID + " " + check + " >" + space + subcat.Title + "</option>";
+                            list += "<option value=" + subcat.ID + " " + check + " >" + space + WebUtility.HtmlEncode(subcat.Title) + "</option>";
                         }
                     }
                     else
                     {
-                        list += "<option value=" + subcat.ID + " " + check + ">" + space + subcat.Title + "</option>";
+                        list += "<option value=" + subcat.ID + " " + check + ">" + space + WebUtility.HtmlEncode(subcat.Title) + "</option>";
 
                         if (subCategoryTag != null)
                         {

@@ -78,7 +78,7 @@ namespace CALVARA.Provider
         {
             try
             {
-                var color = _colorDAL.GetById(colorDto.Id);
+                var color = _colorDAL.GetAll().FirstOrDefault(e => e.Id == colorDto.Id && e.Item.CompanyId == companyId);
 
                 if (color == null)
                 {
@@ -94,7 +94,7 @@ namespace CALVARA.Provider
 
                 if (colorDto.ImageByte != null && colorDto.ImageByte.Length > 0)
                 {
-                    color.ImageName = string.Format("{0}-{1}{2}", Ultility.ConvertToUnSign(colorDto.Name), string.Format("{0:yyMMddhhmmss}", DateTime.Now), colorDto.ImageExtension);
+                    color.ImageName = string.Format("{0}-{1}{2}", Ultility.ConvertToUnSign(colorDto.Name), string.Format("{0:yyMMddHHmmss}", DateTime.Now), colorDto.ImageExtension);
                 }
 
                 color.Name = colorDto.Name;
@@ -227,7 +227,7 @@ namespace CALVARA.Provider
 
                 if (styleDto.ImageByte != null && styleDto.ImageByte.Length > 0)
                 {
-                    style.ImageName = string.Format("{0}-{1}{2}", Ultility.ConvertToUnSign(styleDto.Name), string.Format("{0:yyMMddhhmmss}", DateTime.Now), styleDto.ImageExtension);
+                    style.ImageName = string.Format("{0}-{1}{2}", Ultility.ConvertToUnSign(styleDto.Name), string.Format("{0:yyMMddHHmmss}", DateTime.Now), styleDto.ImageExtension);
                 }
 
                 style.Name = styleDto.Name;
@@ -350,12 +350,12 @@ namespace CALVARA.Provider
 
                     if (!listColorId.Contains(colorId))
                     {
-                        var color = _colorDAL.GetById(colorId);
+                        var color = context.First(e => e.Id == colorId);
                         listColorId.Add(colorId);
                         newDictionaryColor[colorId] = color;
                     }
 
-                    newDictionaryColor[colorId].Styles.Add(_styleDAL.GetById(styleId));
+                    newDictionaryColor[colorId].Styles.Add(_styleDAL.GetAll().First(e => e.Id == styleId && e.Item.CompanyId == companyId));
                 }
                 SaveChanges(companyId);
             }

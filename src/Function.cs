@@ -20,7 +20,7 @@ namespace CALVARA.Provider
         public string Name { get; set; }
         public string Page { get; set; }
         public string Description { get; set; }
-        private string user = "";
+        private string user = System.Web.HttpContext.Current?.Session["userName"]?.ToString() ?? "";
         public Function()
         {
             Name = String.Empty;

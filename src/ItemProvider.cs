@@ -378,7 +378,8 @@ namespace CALVARA.Provider
                 {
                     var item = new ItemImage
                     {
-                        ImageName = ToFileName(string.Format("{0:yyMMddhhmmssfff}", DateTime.Now) + dto.ImageExtension),
+                        ImageName = ToFileName(string.Format("{0:yyMMddHHmmssfff}", DateTime.Now) + dto.ImageExtension),
+                        Description = dto.Description,
                     };
                     if (dto.ItemId > 0)
                         item.ItemId = dto.ItemId;
@@ -410,7 +411,8 @@ namespace CALVARA.Provider
         {
             try
             {
-                var img = _itemImageDAL.GetById(ImageId);
+                // Ảnh chưa gắn item thì chưa thuộc công ty nào
+                var img = _itemImageDAL.Get(o => o.Id == ImageId && (o.ItemId == null || _itemDAL.GetAll().Any(i => i.Id == o.ItemId && i.CompanyId == companyId)));
                 if (img != null)
                 {
                     _itemImageDAL.Delete(img);

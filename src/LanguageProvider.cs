@@ -124,8 +124,9 @@ namespace CALVARA.Provider
                 {
                     _languageDAL.Delete(item);
                 }
-                // Only ids not already stored are added, so existing rows keep their IsDefault,
-                // creator and creation date even if languageDefault names them.
+                // Rows already stored keep their creator and creation date; only their IsDefault follows languageDefault.
+                foreach (var item in current.Where(e => languages.Contains(e.Id)).ToList())
+                    item.IsDefault = languageDefault == item.Id;
                 languages = languages.Where(e => !current.Any(o => o.Id == e)).ToList();
                 foreach (var item in languages)
                 {

@@ -48,15 +48,14 @@ namespace CALVARA.Provider
                 Summary = e.Summary,
                 CountParam = e.ModuleParams.Count
             });
-            // The projection is deferred and only runs here, so any query failure returns an empty
-            // list instead of throwing.
+            // The projection is deferred and only runs here; a query failure is thrown as a ProviderException.
             try
             {
                 return list.ToList();
             }
             catch(Exception ex)
             {
-                return new List<ModuleInfoDto>();
+                throw new ProviderException(ex.Message);
             }
         }
 
@@ -151,7 +150,7 @@ namespace CALVARA.Provider
             totalPage = modulParams.Count();
             // LINQ to Entities rejects Skip on an unordered query, so this ordering must stay
             // ahead of Skip and Take.
-            modulParams = modulParams.OrderByDescending(o => o.ModuleName);
+            modulParams = modulParams.OrderByDescending(o => o.ModuleName).ThenBy(o => o.ParamName);
             // A skip or take of zero or less means no paging, so take = 0 returns every remaining
             // row.
             if (skip > 0) modulParams = modulParams.Skip(skip);

@@ -110,9 +110,8 @@ namespace CALVARA.Provider
             }
             catch (System.Data.Entity.Validation.DbEntityValidationException ex)
             {
-                // Each entity's errors are logged separately. The message is reassigned per
-                // entity, so the exception carries only the last entity's errors.
-                string errorMessage = string.Empty;
+                // Each entity's errors are logged separately; the exception carries the errors of every entity.
+                string errorMessage = string.Empty, allErrors = string.Empty;
                 foreach (System.Data.Entity.Validation.DbEntityValidationResult validationError in ex.EntityValidationErrors)
                 {
 
@@ -123,9 +122,10 @@ namespace CALVARA.Provider
                     }
 
                     log.Error(errorMessage);
+                    allErrors += errorMessage;
                 }
 
-                throw new ProviderException(errorMessage);
+                throw new ProviderException(allErrors);
             }
             catch (Exception ex)
             {

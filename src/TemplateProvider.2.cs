@@ -148,9 +148,9 @@ namespace CALVARA.Provider
 
                 if (dto.ImageByte != null && dto.ImageByte.Length > 0)
                 {
-                    // The file name is the unsigned template name plus a yyMMddhhmmss stamp and
-                    // the upload's extension. hh is a 12-hour clock.
-                    template.ImageName = String.Format("{0}-{1}{2}", Ultility.ConvertToUnSign(dto.TemplateName), String.Format("{0:yyMMddhhmmss}", DateTime.Now), dto.ImageExtension);
+                    // The file name is the unsigned template name plus a yyMMddHHmmss stamp and
+                    // the upload's extension.
+                    template.ImageName = String.Format("{0}-{1}{2}", Ultility.ConvertToUnSign(dto.TemplateName), String.Format("{0:yyMMddHHmmss}", DateTime.Now), dto.ImageExtension);
                 }
 
                 template.IsPublic = dto.IsPublic;

@@ -64,7 +64,7 @@ namespace CALVARA.Provider
             totalPage = lsSkins.Count();
             // The ordering must come before Skip and Take so that each page is cut from the same
             // stable sequence.
-            lsSkins = lsSkins.OrderByDescending(o => o.TemplateName);
+            lsSkins = lsSkins.OrderByDescending(o => o.TemplateName).ThenBy(o => o.SkinName);
             // A skip or take of zero or less means no offset or no limit. For example, skip 20 and
             // take 10 return the 21st to 30th skins.
             if (skip > 0)

@@ -81,8 +81,8 @@ namespace CALVARA.Provider
             foreach(var module in listMoudles)
             {
                 // Module params are copied only together with a module newly added here. A module
-                // already present keeps its existing params.
-                if(!template.TemplateModules.Any(e=>e.ModuleName==module.ModuleName && e.ModuleSource==module.ModuleSource && e.Summary==module.Summary))
+                // already present under that name keeps its summary, source and params.
+                if(!template.TemplateModules.Any(e=>e.ModuleName==module.ModuleName))
                 {
                     var temMod = new TemplateModule();
                     temMod.ModuleName = module.ModuleName;

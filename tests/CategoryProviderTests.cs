@@ -66,10 +66,14 @@ namespace CALVARA.Provider.Tests
             Assert.Contains(new CategoryProvider().GetCategoryTypeAll(), t => t.Id == "PRO");
 
             var provider = new CategoryProvider();
-            Assert.Equal("<option value=" + root + " >Gốc</option><option value=" + child + " selected=selected>&nbsp;&nbsp;&nbsp;Con</option><option value=" + other + " >Khác</option>",
+            Assert.Equal("<option value=" + root + " >Gốc</option><option value=" + child + " selected=selected>&nbsp;&nbsp;&nbsp;Con</option><option value=" + other + " >Kh&#225;c</option>",
                          provider.GenTagOption(published, null, selected: child));
-            Assert.Equal("<optgroup label='Gốc'><option value=" + child + " selected=selected >&nbsp;&nbsp;&nbsp;Con</option></optgroup><option value=" + other + "  >Khác</option>",
+            Assert.Equal("<optgroup label='Gốc'><option value=" + child + " selected=selected >&nbsp;&nbsp;&nbsp;Con</option></optgroup><option value=" + other + "  >Kh&#225;c</option>",
                          provider.GenTagOption(published, null, group: true, selected: child));
+            // Tiêu đề có dấu nháy, thẻ HTML: được mã hóa
+            var marked = new List<CategorySimpleDto> { new CategorySimpleDto { ID = 1, Title = "'A'" }, new CategorySimpleDto { ID = 2, ParentId = 1, Title = "<b>\"B\"" } };
+            Assert.Equal("<optgroup label='&#39;A&#39;'><option value=2  >&nbsp;&nbsp;&nbsp;&lt;b&gt;&quot;B&quot;</option></optgroup>", provider.GenTagOption(marked, null, group: true));
+            Assert.Equal("<option value=1 >&#39;A&#39;</option><option value=2 >&nbsp;&nbsp;&nbsp;&lt;b&gt;&quot;B&quot;</option>", provider.GenTagOption(marked, null));
         }
 
         [Fact]

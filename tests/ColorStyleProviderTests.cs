@@ -105,6 +105,15 @@ namespace CALVARA.Provider.Tests
             Assert.Throws<ProviderException>(() => new ColorStyleProvider().UpdateMatrixColorStyle(new[] { dot(c1.Id, s1.Id), "x" }, "u", 303));
             Assert.Equal("c1s2,c2s1", matrix());
 
+            // Màu hay kiểu của công ty khác: từ chối, không đổi gì
+            Clean(307);
+            ColorDto fc = new ColorDto { Name = "f" }; StyleDto fs = new StyleDto { Name = "f" };
+            p.SaveColor(fc, 307, "u"); p.SaveStyle(fs, "u", 307);
+            foreach (var bad in new[] { dot(fc.Id, s1.Id), dot(c1.Id, fs.Id) })
+                Assert.Throws<ProviderException>(() => new ColorStyleProvider().UpdateMatrixColorStyle(new[] { bad }, "u", 303));
+            Assert.Equal("c1s2,c2s1", matrix());
+            Assert.DoesNotContain(new ColorStyleProvider().GetAllColorStyle(), e => e.ColorId == fc.Id);
+
             // Xóa kiểu thì bỏ cặp của nó
             new ColorStyleProvider().DeleteStyle(new List<int> { s1.Id }, 303);
             Assert.Equal("c1s2", matrix());
@@ -150,11 +159,14 @@ namespace CALVARA.Provider.Tests
             var copy = new StyleDto { Id = otherStyle.Id, Name = "y" };
             new ColorStyleProvider().SaveStyle(copy, "u", 305);
             Assert.NotEqual(otherStyle.Id, copy.Id);
+            var colorCopy = new ColorDto { Id = other.Id, Name = "y" };
+            new ColorStyleProvider().SaveColor(colorCopy, 305, "u");
+            Assert.NotEqual(other.Id, colorCopy.Id);
 
             new ColorStyleProvider().DeleteColor(new List<int> { other.Id, a.Id }, 305);
             new ColorStyleProvider().DeleteStyle(new List<int> { otherStyle.Id }, 305);
             r = new ColorStyleProvider();
-            Assert.Equal("b c|x|x", string.Join("|", names(r.GetAllColor(305).Select(e => e.Name)), r.GetAllColor(306).Single().Name, r.GetAllStyle(306).Single().Name));
+            Assert.Equal("b c y|x|x", string.Join("|", names(r.GetAllColor(305).Select(e => e.Name)), r.GetAllColor(306).Single().Name, r.GetAllStyle(306).Single().Name));
         }
     }
 }

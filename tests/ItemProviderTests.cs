@@ -112,6 +112,8 @@ namespace CALVARA.Provider.Tests
             Assert.Single(new ItemProvider().GetImageByItem(203, item, 1, 1, out count));
             Assert.Equal(2, count);
 
+            new ItemProvider().DeleteItemImage(dto.Id, 207);   // công ty khác: không xóa
+            Assert.Equal(2, new ItemProvider().GetImageByItem(203, item, 0, 0, out count).Count);
             new ItemProvider().DeleteItemImage(dto.Id, 203);
             Assert.Equal(kept.Id, new ItemProvider().GetImageByItem(203, item, 0, 0, out count).Single().Id);
             Assert.Equal(new[] { false, false, true, true }, new[] { F("Detail/", img), F("Thumb/", img), F("Detail/", kept), F("Thumb/", kept) }.Select(File.Exists));

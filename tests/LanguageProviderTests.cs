@@ -55,6 +55,10 @@ namespace CALVARA.Provider.Tests
             var vi = config.Single(c => c.Id == "vi");
             Assert.True(vi.Using && !vi.Default && vi.LinkXML == null);
             Assert.DoesNotContain(config, c => c.Id != "vi" && c.Id != "en" && (c.Using || c.Default || c.LinkXML != null));
+
+            // Đổi mặc định sang ngôn ngữ đã có
+            new LanguageProvider().Save(new List<string> { "vi", "en" }, new Dictionary<string, byte[]>(), "vi", "tester", 402);
+            Assert.Equal(new[] { "vi", "en" }, new LanguageProvider().GetLanguageByCompany(402));
         }
 
         [Fact]

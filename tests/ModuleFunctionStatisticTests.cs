@@ -84,7 +84,10 @@ namespace CALVARA.Provider.Tests
         {
             Assert.True(new Function { Name = "T7FnB", Page = "T7Page", Description = "z" }.Save());
             new Function { Name = "T7FnA", Page = "T7Page", Description = "y" }.Save();
+            System.Web.HttpContext.Current = new System.Web.HttpContext();
+            System.Web.HttpContext.Current.Session["userName"] = "admin7";
             Assert.True(new Function { Name = "T7FnA", Page = "T7Page", Description = "changed" }.Save());
+            Assert.Equal("admin7", new Function().getByPage("T7Page").Rows[0]["ModifyByUser"]);
 
             var f = new Function { Name = "T7FnA" };
             f.GetSingle();

@@ -58,6 +58,7 @@ public class TemplateProviderTests
         }
         var dto = new TemplateDto { TemplateName = "T8102", IsPublished = true, ImageByte = TestData.Png(800, 600), ImageExtension = ".png" };
         P().Save(dto, "u", "T8101", "T8101");
+        using (var db = Db()) { db.Set<TemplateModule>().Find("T8102", "Menu").Summary = "riêng"; db.SaveChanges(); }   // cùng tên, khác mô tả: giữ
         P().Save(dto, "u", "T8101", "T8101");
 
         using (var db = Db())
@@ -65,7 +66,8 @@ public class TemplateProviderTests
             var t = db.Set<Template>().Find("T8102");
             Assert.Equal("Empty", Assert.Single(t.TemplateSkins).SkinName);
             Assert.Equal("Left", Assert.Single(t.TemplateComponents).Positions);
-            Assert.Equal("2", Assert.Single(Assert.Single(t.TemplateModules).TemplateModuleParams).DefaultValue);
+            var menu = Assert.Single(t.TemplateModules);
+            Assert.Equal(("riêng", "2"), (menu.Summary, Assert.Single(menu.TemplateModuleParams).DefaultValue));
             var cfg = db.Set<ModuleConfig>().Single(e => e.TemplateName == "T8102");
             Assert.Equal(("Empty", "Hộp", "5"), (cfg.SkinName, Assert.Single(cfg.ModuleConfigLanguages).Title, Assert.Single(cfg.ModuleConfigParams).Value));
             Assert.Equal(3, Links("T8102"));
