@@ -47,7 +47,7 @@ namespace CALVARA.Provider
 
         public List<ColorDto> GetAllColor(int companyId, int Skip = 0, int Take = 0)
         {
-            IQueryable<ColorDto> products = _colorDAL.GetAll().Where(e=>e.Item.CompanyId == companyId).Select(entity => new ColorDto
+            IQueryable<ColorDto> colors = _colorDAL.GetAll().Where(e=>e.Item.CompanyId == companyId).Select(entity => new ColorDto
                                                                           {
                                                                               Id = entity.Id,
                                                                               Description = entity.Description,
@@ -58,21 +58,21 @@ namespace CALVARA.Provider
 
 
             if (Skip > 0)
-                products = products.Skip(Skip);
+                colors = colors.Skip(Skip);
             if (Take > 0)
-                products = products.Take(Take);
+                colors = colors.Take(Take);
 
-            var listStyle = products.ToList();
+            var listColor = colors.ToList();
 
-            var bannerImageThumbPath = string.Format(_colorImageThumbPath, companyId);
+            var imageThumbPath = string.Format(_colorImageThumbPath, companyId);
 	        var imageDetailPath = string.Format(_colorImageDetailPath, companyId);
-            foreach (var banner in listStyle)
+            foreach (var color in listColor)
             {
-                banner.ImageThumbPath = VirtualPath(bannerImageThumbPath, banner.ImageName);
-                banner.ImageDetailPath = VirtualPath(imageDetailPath, banner.ImageName);
+                color.ImageThumbPath = VirtualPath(imageThumbPath, color.ImageName);
+                color.ImageDetailPath = VirtualPath(imageDetailPath, color.ImageName);
             }
 
-            return listStyle;
+            return listColor;
         }
         public void SaveColor(ColorDto colorDto, int companyId, string userModify)
         {
@@ -110,7 +110,7 @@ namespace CALVARA.Provider
 
                 if (colorDto.ImageByte != null && colorDto.ImageByte.Length > 0)
                 {
-                    var bannerImageThumbPath = string.Format(_colorImageThumbPath, companyId);
+                    var imageThumbPath = string.Format(_colorImageThumbPath, companyId);
                     var imageDetailPath = string.Format(_colorImageDetailPath, companyId);  
                     var oldImageName = Path.GetFileName(colorDto.ImageName);
 
@@ -120,11 +120,11 @@ namespace CALVARA.Provider
                     if (File.Exists(PhysicalPath(imageDetailPath, oldImageName)))
                         File.Delete(PhysicalPath(imageDetailPath, oldImageName));
 
-                    IOStream.CreateFolder(PhysicalPath(bannerImageThumbPath, ""));
-                    new ResizeImage().Resize(PhysicalPath(imageDetailPath, color.ImageName), PhysicalPath(bannerImageThumbPath, color.ImageName), 150);
+                    IOStream.CreateFolder(PhysicalPath(imageThumbPath, ""));
+                    new ResizeImage().Resize(PhysicalPath(imageDetailPath, color.ImageName), PhysicalPath(imageThumbPath, color.ImageName), 150);
 
-                    if (File.Exists(PhysicalPath(bannerImageThumbPath, oldImageName)))
-                        File.Delete(PhysicalPath(bannerImageThumbPath, oldImageName));
+                    if (File.Exists(PhysicalPath(imageThumbPath, oldImageName)))
+                        File.Delete(PhysicalPath(imageThumbPath, oldImageName));
                 }
 
                 colorDto.Id = color.Id;
@@ -157,7 +157,7 @@ namespace CALVARA.Provider
                 SaveChanges(companyId);
 
                 // delete the images of the removed colors
-                var bannerImageThumbPath = string.Format(_colorImageThumbPath, companyId);
+                var imageThumbPath = string.Format(_colorImageThumbPath, companyId);
                 var imageDetailPath = string.Format(_colorImageDetailPath, companyId);
 
                 foreach (var imageName in imageNames)
@@ -165,8 +165,8 @@ namespace CALVARA.Provider
                     if (File.Exists(PhysicalPath(imageDetailPath, imageName)))
                         File.Delete(PhysicalPath(imageDetailPath, imageName));
 
-                    if (File.Exists(PhysicalPath(bannerImageThumbPath, imageName)))
-                        File.Delete(PhysicalPath(bannerImageThumbPath, imageName));
+                    if (File.Exists(PhysicalPath(imageThumbPath, imageName)))
+                        File.Delete(PhysicalPath(imageThumbPath, imageName));
                 }
             }
             catch (Exception ex)
@@ -181,7 +181,7 @@ namespace CALVARA.Provider
 
         public List<StyleDto> GetAllStyle(int companyId, int Skip = 0, int Take = 0)
         {
-            IQueryable<StyleDto> products = _styleDAL.GetAll().Where(e=>e.Item.CompanyId == companyId).Select(entity => new StyleDto
+            IQueryable<StyleDto> styles = _styleDAL.GetAll().Where(e=>e.Item.CompanyId == companyId).Select(entity => new StyleDto
             {
                 Id = entity.Id,
                 Description = entity.Description,
@@ -191,17 +191,17 @@ namespace CALVARA.Provider
 
 
             if (Skip > 0)
-                products = products.Skip(Skip);
+                styles = styles.Skip(Skip);
             if (Take > 0)
-                products = products.Take(Take);
+                styles = styles.Take(Take);
 
-            var listStyle = products.ToList();
-            var bannerImageThumbPath = string.Format(_styleImageThumbPath, companyId);
+            var listStyle = styles.ToList();
+            var imageThumbPath = string.Format(_styleImageThumbPath, companyId);
             var imageDetailPath = string.Format(_styleImageDetailPath, companyId);
-            foreach (var banner in listStyle)
+            foreach (var style in listStyle)
             {
-                banner.ImageThumbPath = VirtualPath(bannerImageThumbPath, banner.ImageName);
-                banner.ImageDetailPath = VirtualPath(imageDetailPath, banner.ImageName);
+                style.ImageThumbPath = VirtualPath(imageThumbPath, style.ImageName);
+                style.ImageDetailPath = VirtualPath(imageDetailPath, style.ImageName);
             }
 
             return listStyle;
@@ -290,7 +290,7 @@ namespace CALVARA.Provider
                     SaveChanges(companyId);
 
                     // delete the images of the removed styles
-                    var bannerImageThumbPath = string.Format(_styleImageThumbPath, companyId);
+                    var imageThumbPath = string.Format(_styleImageThumbPath, companyId);
                     var imageDetailPath = string.Format(_styleImageDetailPath, companyId);
 
                     foreach (var imageName in imageNames)
@@ -298,8 +298,8 @@ namespace CALVARA.Provider
                         if (File.Exists(PhysicalPath(imageDetailPath, imageName)))
                             File.Delete(PhysicalPath(imageDetailPath, imageName));
 
-                        if (File.Exists(PhysicalPath(bannerImageThumbPath, imageName)))
-                            File.Delete(PhysicalPath(bannerImageThumbPath, imageName));
+                        if (File.Exists(PhysicalPath(imageThumbPath, imageName)))
+                            File.Delete(PhysicalPath(imageThumbPath, imageName));
                     }
                 }
                 catch (Exception ex)
@@ -336,21 +336,21 @@ namespace CALVARA.Provider
             {
                 var listColorId = new List<int>();
                 var newDictionaryColor = new Dictionary<int, Color>();
-                var context = _colorDAL.GetAllIncludeStyle().Where(e => e.Item.CompanyId == companyId);
+                var companyColors = _colorDAL.GetAllIncludeStyle().Where(e => e.Item.CompanyId == companyId);
 
-                foreach (var color in context.Where(color => color.Styles.Count > 0))
+                foreach (var color in companyColors.Where(color => color.Styles.Count > 0))
                 {
                     color.Styles.Clear();
                 }
-                foreach (var poit in Dots)
+                foreach (var dot in Dots)
                 {
-                    var arrayString = poit.Split('-');
+                    var arrayString = dot.Split('-');
                     var colorId = Convert.ToInt32(arrayString[0]);
                     var styleId = Convert.ToInt32(arrayString[1]);
 
                     if (!listColorId.Contains(colorId))
                     {
-                        var color = context.First(e => e.Id == colorId);
+                        var color = companyColors.First(e => e.Id == colorId);
                         listColorId.Add(colorId);
                         newDictionaryColor[colorId] = color;
                     }

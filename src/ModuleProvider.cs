@@ -136,8 +136,8 @@ namespace CALVARA.Provider
         /// </summary>
         public IList<ModuleParamDto> GetModuleParam(string moduleName, out int totalPage, int skip = 0, int take = 0)
         {
-            var loara = _moduleParamDAL.GetMany(p => p.ModuleName == moduleName);
-            var modulParams = loara.Select(e => new ModuleParamDto()
+            var query = _moduleParamDAL.GetMany(p => p.ModuleName == moduleName);
+            var moduleParams = query.Select(e => new ModuleParamDto()
             {
                 ModuleName = e.ModuleName,
                 Summary = e.Summary,
@@ -147,19 +147,19 @@ namespace CALVARA.Provider
             });
             // Holds the number of matching parameter rows, counted before paging, not a page
             // count.
-            totalPage = modulParams.Count();
+            totalPage = moduleParams.Count();
             // LINQ to Entities rejects Skip on an unordered query, so this ordering must stay
             // ahead of Skip and Take.
-            modulParams = modulParams.OrderByDescending(o => o.ModuleName).ThenBy(o => o.ParamName);
+            moduleParams = moduleParams.OrderByDescending(o => o.ModuleName).ThenBy(o => o.ParamName);
             // A skip or take of zero or less means no paging, so take = 0 returns every remaining
             // row.
-            if (skip > 0) modulParams = modulParams.Skip(skip);
-            if (take > 0) modulParams = modulParams.Take(take);
-            return modulParams.ToList();
+            if (skip > 0) moduleParams = moduleParams.Skip(skip);
+            if (take > 0) moduleParams = moduleParams.Take(take);
+            return moduleParams.ToList();
         }
         public ModuleParamDto GetModuleParamById(string paramName, string moduleName)
         {
-            var modulParams = _moduleParamDAL.GetAll().Where(e => e.ParamName == paramName && e.ModuleName == moduleName)
+            var moduleParams = _moduleParamDAL.GetAll().Where(e => e.ParamName == paramName && e.ModuleName == moduleName)
                 .Select(e => new ModuleParamDto()
                 {
                     ModuleName = e.ModuleName,
@@ -168,7 +168,7 @@ namespace CALVARA.Provider
                     Type = e.Type,
                     DefaultValue = e.DefaultValue
                 });
-            return modulParams.FirstOrDefault();
+            return moduleParams.FirstOrDefault();
         }
 
         public void Save(ModuleParamDto dto, string user)
