@@ -185,7 +185,7 @@ namespace CALVARA.Provider
                 //Insert CategoryLanguage
                 var categoryLanguage = _categoryLanguageDAL.Get(o => o.CategoryId == dto.ID && o.LanguageId == dto.LanguageId);
 
-                var item = _itemDAL.GetById((long)dto.ID);
+                var item = _itemDAL.GetById(dto.ID);
                 var category = _categoryDAL.GetAll().Where(o => o.Id == dto.ID);
 
                 if (categoryLanguage != null)
@@ -352,10 +352,9 @@ namespace CALVARA.Provider
         {
             foreach (var id in ids)
             {
-                var itemId = id;
-                if (CheckForDel(itemId))
+                if (CheckForDel(id))
                 {
-                    throw new ProviderException("Nhóm " + itemId + " không rỗng, Phải xóa tất cả nhóm con và các item trong nhóm trước khi xóa nhóm");
+                    throw new ProviderException("Nhóm " + id + " không rỗng, Phải xóa tất cả nhóm con và các item trong nhóm trước khi xóa nhóm");
                 }
             }
 
@@ -367,8 +366,7 @@ namespace CALVARA.Provider
             {
                 foreach (var id in ids)
                 {
-                    var itemId = id;
-                    var item = _itemDAL.Get(o => o.Id == itemId && o.CompanyId == companyId);
+                    var item = _itemDAL.Get(o => o.Id == id && o.CompanyId == companyId);
                     if (item == null)
                     {
                         continue;
@@ -403,7 +401,7 @@ namespace CALVARA.Provider
                     {
                         image.Add(category.Image);
 
-                        var item = _itemDAL.GetById((long)id);
+                        var item = _itemDAL.GetById(id);
                         item.Category = category;
                         _itemDAL.Delete(item);
                     }
@@ -432,8 +430,7 @@ namespace CALVARA.Provider
                     throw new ProviderException("Nhóm cha đang bị xóa, Phải phục hồi nhóm cha trước.");
                 }
 
-                var itemId = id;
-                var item = _itemDAL.Get(o => o.Id == itemId && o.CompanyId == companyId);
+                var item = _itemDAL.Get(o => o.Id == id && o.CompanyId == companyId);
                 if (item == null)
                 {
                     continue;

@@ -172,7 +172,7 @@ namespace CALVARA.Provider
         {
             if (extensions == null || images == null || extensions.Count != images.Count)
                 throw new ProviderException("Lỗi hình ảnh");
-            var fileArr = new URL();
+            var urlPhysical = new URL();
             for (int i = 0; i < images.Count; i++)
             {
                 var titlen = title;
@@ -186,7 +186,7 @@ namespace CALVARA.Provider
                         CreateDate = DateTime.Now,
                         HasDeleted = false,
                         IsPublished = true,
-                        Orders = (int)30
+                        Orders = 30
                     };
 
                     string fileName = ToFileName(titlen.Replace(" ", "_") + i + extensions[i]);
@@ -194,14 +194,14 @@ namespace CALVARA.Provider
                     switch (type)
                     {
                         case "ALA":
-                            string dirAudio = fileArr.PhysicalPath(Constants.LinkAudioFile);
+                            string dirAudio = urlPhysical.PhysicalPath(Constants.LinkAudioFile);
                             IOStream.CreateFolder(dirAudio);
                             if (File.Exists(dirAudio + fileName))
                                 File.Delete(dirAudio + fileName);
                             IOStream.SaveByteArrayToFile(dirAudio + fileName, images[i]);
                             item.File = new CALVARA.Entity.File
                                     {
-                                        CategoryId = (int)category,
+                                        CategoryId = category,
                                         FileName = fileName,
                                         Size = images[i].Length,
                                         FileAudio = new FileAudio()
@@ -213,19 +213,19 @@ namespace CALVARA.Provider
                             });
                             break;
                         case "ALI":
-                            string dirThumbFile = fileArr.PhysicalPath(Constants.LinkPictureThumbFile);
+                            string dirThumbFile = urlPhysical.PhysicalPath(Constants.LinkPictureThumbFile);
                             IOStream.CreateFolder(dirThumbFile);
                             if (File.Exists(dirThumbFile + fileName))
                                 File.Delete(dirThumbFile + fileName);
                             IOStream.SaveByteArrayToFile(dirThumbFile + fileName, images[i]);
-                            string dirDetailFile = fileArr.PhysicalPath(Constants.LinkPictureDetailFile);
+                            string dirDetailFile = urlPhysical.PhysicalPath(Constants.LinkPictureDetailFile);
                             IOStream.CreateFolder(dirDetailFile);
                             if (File.Exists(dirDetailFile + fileName))
                                 File.Delete(dirDetailFile + fileName);
                             IOStream.SaveByteArrayToFile(dirDetailFile + fileName, images[i]);
                             item.File = new CALVARA.Entity.File
                             {
-                                CategoryId = (int)category,
+                                CategoryId = category,
                                 FileName = fileName,
                                 Size = images[i].Length
                             };
@@ -237,14 +237,14 @@ namespace CALVARA.Provider
                             });
                             break;
                         case "ALV":
-                            string dirVideo = fileArr.PhysicalPath(Constants.LinkVideoFile);
+                            string dirVideo = urlPhysical.PhysicalPath(Constants.LinkVideoFile);
                             IOStream.CreateFolder(dirVideo);
                             if (File.Exists(dirVideo + fileName))
                                 File.Delete(dirVideo + fileName);
                             IOStream.SaveByteArrayToFile(dirVideo + fileName, images[i]);
                             item.File = new CALVARA.Entity.File
                             {
-                                CategoryId = (int)category,
+                                CategoryId = category,
                                 FileName = fileName,
                                 Size = images[i].Length,
                                 FileVideo = new FileVideo()
@@ -257,14 +257,14 @@ namespace CALVARA.Provider
                             });
                             break;
                         case "DOC":
-                            string dirDocument = fileArr.PhysicalPath(Constants.LinkDocumentFile);
+                            string dirDocument = urlPhysical.PhysicalPath(Constants.LinkDocumentFile);
                             IOStream.CreateFolder(dirDocument);
                             if (File.Exists(dirDocument + fileName))
                                 File.Delete(dirDocument + fileName);
                             IOStream.SaveByteArrayToFile(dirDocument + fileName, images[i]);
                             item.File = new CALVARA.Entity.File
                             {
-                                CategoryId = (int)category,
+                                CategoryId = category,
                                 FileName = fileName,
                                 Size = images[i].Length,
                                 FileDocument = new FileDocument()
@@ -278,13 +278,13 @@ namespace CALVARA.Provider
                             });
                             break;
                         case "ART":
-                            string dirArticlePath = fileArr.PhysicalPath(Constants.LinkArticleThumbImage);
+                            string dirArticlePath = urlPhysical.PhysicalPath(Constants.LinkArticleThumbImage);
                             IOStream.CreateFolder(dirArticlePath);
                             if (File.Exists(dirArticlePath + fileName))
                                 File.Delete(dirArticlePath + fileName);
                             IOStream.SaveByteArrayToFile(dirArticlePath + fileName, images[i]);
 
-                            string dirArticleDetail = fileArr.PhysicalPath(Constants.LinkArticleDetailImage);
+                            string dirArticleDetail = urlPhysical.PhysicalPath(Constants.LinkArticleDetailImage);
                             IOStream.CreateFolder(dirArticleDetail);
                             if (File.Exists(dirArticleDetail + fileName))
                                 File.Delete(dirArticleDetail + fileName);
@@ -292,7 +292,7 @@ namespace CALVARA.Provider
 
                             item.Article = new Article
                             {
-                                CategoryId = (int)category,
+                                CategoryId = category,
                                 Image = fileName,
                                 DisplayDate = DateTime.Now,
                                 Tag = Ultility.ConvertToUnSign(titlen)
@@ -305,7 +305,7 @@ namespace CALVARA.Provider
                             });
                             break;
                         case "LIN":
-                            string imagePath = fileArr.PhysicalPath(Constants.LinkLogoBannerImage);
+                            string imagePath = urlPhysical.PhysicalPath(Constants.LinkLogoBannerImage);
                             IOStream.CreateFolder(imagePath);
                             if (File.Exists(imagePath + fileName))
                                 File.Delete(imagePath + fileName);
@@ -313,7 +313,7 @@ namespace CALVARA.Provider
 
                             item.Link = new Link
                             {
-                                CategoryId = (int)category,
+                                CategoryId = category,
                                 ImageAvatar = fileName,
                                 Target = "_self",
                                 URL = "/",
@@ -326,14 +326,14 @@ namespace CALVARA.Provider
                             });
                             break;
                         case "PRO":
-                            string dirProductPath = fileArr.PhysicalPath(Constants.LinkArticleThumbImage);
+                            string dirProductPath = urlPhysical.PhysicalPath(Constants.LinkArticleThumbImage);
                             IOStream.CreateFolder(dirProductPath);
                             if (File.Exists(dirProductPath + fileName))
                                 File.Delete(dirProductPath + fileName);
                             IOStream.SaveByteArrayToFile(dirProductPath + fileName, images[i]);
                             item.Product = new Product
                             {
-                                CategoryId = (int)category,
+                                CategoryId = category,
                                 Image = fileName,
                                 Tag = Ultility.ConvertToUnSign(titlen)
                             };
@@ -361,14 +361,14 @@ namespace CALVARA.Provider
             count = query.Count();
             if (skip > 0) query = query.Skip(skip);
             if (take > 0) query = query.Take(take);
-            var entitys = query.ToList();
+            var dtos = query.ToList();
             string imageItemThumbPath = string.Format(_imageItemThumbPath, companyId);
             var urlMedia = new URL();
-            foreach (var item in entitys)
+            foreach (var dto in dtos)
             {
-                item.ImagePath = urlMedia.VirtualPath(imageItemThumbPath + item.ImageName);
+                dto.ImagePath = urlMedia.VirtualPath(imageItemThumbPath + dto.ImageName);
             }
-            return entitys;
+            return dtos;
         }
         public void InsertItemImage(ItemImageDto dto, int companyId)
         {
@@ -376,24 +376,24 @@ namespace CALVARA.Provider
             {
                 if (dto.ImageByte != null && dto.ImageByte.Length > 0)
                 {
-                    var item = new ItemImage
+                    var itemImage = new ItemImage
                     {
                         ImageName = ToFileName(string.Format("{0:yyMMddHHmmssfff}", DateTime.Now) + dto.ImageExtension),
                         Description = dto.Description,
                     };
                     if (dto.ItemId > 0)
-                        item.ItemId = dto.ItemId;
-                    _itemImageDAL.Add(item);
+                        itemImage.ItemId = dto.ItemId;
+                    _itemImageDAL.Add(itemImage);
                     SaveChanges(companyId);
-                    dto.Id = item.Id;
-                    URL urlPhysial = new URL();
+                    dto.Id = itemImage.Id;
+                    URL urlPhysical = new URL();
                     string imageItemDetailPath = string.Format(_imageItemDetailPath, companyId);
-                    IOStream.CreateFolder(urlPhysial.PhysicalPath(imageItemDetailPath));
-                    IOStream.SaveByteArrayToFile(urlPhysial.PhysicalPath(imageItemDetailPath + item.ImageName), dto.ImageByte);
+                    IOStream.CreateFolder(urlPhysical.PhysicalPath(imageItemDetailPath));
+                    IOStream.SaveByteArrayToFile(urlPhysical.PhysicalPath(imageItemDetailPath + itemImage.ImageName), dto.ImageByte);
 
                     string imageItemThumbPath = string.Format(_imageItemThumbPath, companyId);
-                    IOStream.CreateFolder(urlPhysial.PhysicalPath(imageItemThumbPath));
-                    new ResizeImage().Resize(urlPhysial.PhysicalPath(imageItemDetailPath + item.ImageName), urlPhysial.PhysicalPath(imageItemThumbPath + item.ImageName), 150);
+                    IOStream.CreateFolder(urlPhysical.PhysicalPath(imageItemThumbPath));
+                    new ResizeImage().Resize(urlPhysical.PhysicalPath(imageItemDetailPath + itemImage.ImageName), urlPhysical.PhysicalPath(imageItemThumbPath + itemImage.ImageName), 150);
                 }
             }
             catch (Exception ex)
@@ -420,11 +420,11 @@ namespace CALVARA.Provider
 
                     string imageItemDetailPath = string.Format(_imageItemDetailPath, companyId);
                     string imageItemThumbPath = string.Format(_imageItemThumbPath, companyId);
-                    URL urlPhysial = new URL();
-                    if (System.IO.File.Exists(urlPhysial.BaseDir + imageItemDetailPath + img.ImageName))
-                        System.IO.File.Delete(urlPhysial.BaseDir + imageItemDetailPath + img.ImageName);
-                    if (System.IO.File.Exists(urlPhysial.BaseDir + imageItemThumbPath + img.ImageName))
-                        System.IO.File.Delete(urlPhysial.BaseDir + imageItemThumbPath + img.ImageName);
+                    URL urlPhysical = new URL();
+                    if (System.IO.File.Exists(urlPhysical.BaseDir + imageItemDetailPath + img.ImageName))
+                        System.IO.File.Delete(urlPhysical.BaseDir + imageItemDetailPath + img.ImageName);
+                    if (System.IO.File.Exists(urlPhysical.BaseDir + imageItemThumbPath + img.ImageName))
+                        System.IO.File.Delete(urlPhysical.BaseDir + imageItemThumbPath + img.ImageName);
                 }
             }
             catch (Exception ex)
