@@ -41,7 +41,7 @@ namespace CALVARA.Provider
             {
                 // Each copy gets its own new Item that keeps the source order but resets its
                 // author, creation time and flags.
-                var objNew = new Item
+                var newItem = new Item
                 {
                     HasDeleted = false,
                     IsPublished = true,
@@ -54,7 +54,7 @@ namespace CALVARA.Provider
                 // The skin is set to "Empty" rather than copied from the source.
                 var moduleConfig = new ModuleConfig
                 {
-                    Item = objNew,
+                    Item = newItem,
                     Name = item.Name,
                     TemplateName = template.TemplateName,
                     ComponentName = item.ComponentName,
@@ -68,13 +68,13 @@ namespace CALVARA.Provider
                 {
                     // Only the language id and title are carried over, so the new row is attached
                     // to the new config.
-                    var objTemp = new ModuleConfigLanguage
+                    var newLanguage = new ModuleConfigLanguage
                     {
                         LanguageId = itemLanguage.LanguageId,
                         Title = itemLanguage.Title
                     };
 
-                    moduleConfig.ModuleConfigLanguages.Add(objTemp);
+                    moduleConfig.ModuleConfigLanguages.Add(newLanguage);
                 }
 
                 //Copy ModuleConfigParams
@@ -82,13 +82,13 @@ namespace CALVARA.Provider
                 {
                     // Only the name and value are carried over; the parameter belongs to the new
                     // config.
-                    var objTemp = new ModuleConfigParam
+                    var newParam = new ModuleConfigParam
                     {
                         ParamName = itemParam.ParamName,
                         Value = itemParam.Value
                     };
 
-                    moduleConfig.ModuleConfigParams.Add(objTemp);
+                    moduleConfig.ModuleConfigParams.Add(newParam);
                 }
 
                 // Each config is added with its languages and parameters in one call.

@@ -62,8 +62,8 @@ namespace CALVARA.Provider
                 skinEmpty.TemplateName = template.TemplateName;
                 template.TemplateSkins.Add(skinEmpty);
             }
-            var listcomp = _templateComponentDAL.GetAll().Where(e => e.TemplateName == templateCopy).Select(e => new { e.ComponentName, e.ViewName, e.Positions }).ToList();
-            foreach(var component in listcomp)
+            var listComponents = _templateComponentDAL.GetAll().Where(e => e.TemplateName == templateCopy).Select(e => new { e.ComponentName, e.ViewName, e.Positions }).ToList();
+            foreach(var component in listComponents)
             {
                 // A component counts as a duplicate only when ComponentName, ViewName and
                 // Positions all match.
@@ -77,18 +77,18 @@ namespace CALVARA.Provider
                 }
             }
 
-            var listMoudles = _templateModuleDAL.GetAllWithParam().Where(e => e.TemplateName == templateCopy).Select(e => new { e.ModuleName, e.ModuleSource, e.Summary, e.TemplateModuleParams }).ToList();
-            foreach(var module in listMoudles)
+            var listModules = _templateModuleDAL.GetAllWithParam().Where(e => e.TemplateName == templateCopy).Select(e => new { e.ModuleName, e.ModuleSource, e.Summary, e.TemplateModuleParams }).ToList();
+            foreach(var module in listModules)
             {
                 // Module params are copied only together with a module newly added here. A module
                 // already present under that name keeps its summary, source and params.
                 if(!template.TemplateModules.Any(e=>e.ModuleName==module.ModuleName))
                 {
-                    var temMod = new TemplateModule();
-                    temMod.ModuleName = module.ModuleName;
-                    temMod.ModuleSource = module.ModuleSource;
-                    temMod.Summary = module.Summary;
-                    template.TemplateModules.Add(temMod);
+                    var templateModule = new TemplateModule();
+                    templateModule.ModuleName = module.ModuleName;
+                    templateModule.ModuleSource = module.ModuleSource;
+                    templateModule.Summary = module.Summary;
+                    template.TemplateModules.Add(templateModule);
                     if(module.TemplateModuleParams.Any())
                     {
                         foreach(var item in module.TemplateModuleParams)
@@ -101,7 +101,7 @@ namespace CALVARA.Provider
                             modParam.Summary = item.Summary;
                             modParam.TemplateName = template.TemplateName;
                             modParam.Type = item.Type;
-                            temMod.TemplateModuleParams.Add(modParam);
+                            templateModule.TemplateModuleParams.Add(modParam);
                         }
                     }
                 }

@@ -19,7 +19,7 @@ namespace CALVARA.Provider
 {
     public partial class TemplateProvider : ProviderBase
     {
-        #region Load Data Reciclebin
+        #region Load Data Recyclebin
 
         /// <summary>
         /// Returns only soft-deleted templates, newest-named first; totalPage gets the full match
@@ -73,14 +73,14 @@ namespace CALVARA.Provider
                 Using = o.Using ?? false
             });
 
-            TemplateDto TemplateDto = query.FirstOrDefault();
+            TemplateDto templateDto = query.FirstOrDefault();
 
             // Detail listings point at the full-size image folder, while the recycle bin points at
             // thumbnails.
-            if (TemplateDto != null)
-                TemplateDto.ImagePath = VirtualPath(_imagePathDetails, TemplateDto.ImageName);
+            if (templateDto != null)
+                templateDto.ImagePath = VirtualPath(_imagePathDetails, templateDto.ImageName);
 
-            return TemplateDto;
+            return templateDto;
         }
 
         #endregion
@@ -111,11 +111,11 @@ namespace CALVARA.Provider
                     // "123" and the domain "localhost:123".
                     string port = string.Empty;
                     int digit;
-                    foreach (var item in template.TemplateName)
+                    foreach (var character in template.TemplateName)
 
-                        if (int.TryParse(item.ToString(), out digit))
+                        if (int.TryParse(character.ToString(), out digit))
                         {
-                            port += item;
+                            port += character;
                         }
 
                     // A name with no digits leaves port empty, and Convert.ToInt32 then throws a
@@ -206,10 +206,10 @@ namespace CALVARA.Provider
                     // adds company links.
                     string port = string.Empty;
                     int digit;
-                    foreach (var itemTemplateName in item)
-                        if (int.TryParse(itemTemplateName.ToString(), out digit))
+                    foreach (var character in item)
+                        if (int.TryParse(character.ToString(), out digit))
                         {
-                            port += itemTemplateName;
+                            port += character;
                         }
 
                     int portNumber = Convert.ToInt32(port);
@@ -248,22 +248,19 @@ namespace CALVARA.Provider
 
             try
             {
-                var ListImageNameDelete = new List<string>();
-
                 foreach (var item in TemplateName)
                 {
                     Template objDeleted = _templateDAL.GetById(item);
                     if (objDeleted != null)
                     {
                         // kiểm tra nếu thiết kế được sử dụng chờ user xóa trước đó thì sẽ k cho xóa
-                        var isHas = _companyTemplateDAL.GetMany(c => c.TemplateName.ToLower() == item.ToLower());
-                        if (isHas.Any(c => c.CompanyId != 2))
+                        var companyTemplates = _companyTemplateDAL.GetMany(c => c.TemplateName.ToLower() == item.ToLower());
+                        if (companyTemplates.Any(c => c.CompanyId != 2))
                         {
                             throw new ProviderException(_languageHelper["DeleteTemplateUsing"]);
                         }
 
 
-                        ListImageNameDelete.Add(objDeleted.ImageName);
                         objDeleted.HasDeleted = true;
                         objDeleted.DeleteByUser = UserName;
                         objDeleted.DeleteDate = DateTime.Now;
@@ -274,26 +271,26 @@ namespace CALVARA.Provider
                         // the name, the same rule Save uses to create them.
                         string port = string.Empty;
                         int digit;
-                        foreach (var iTem in objDeleted.TemplateName)
-                            if (int.TryParse(iTem.ToString(), out digit))
+                        foreach (var character in objDeleted.TemplateName)
+                            if (int.TryParse(character.ToString(), out digit))
                             {
-                                port += iTem;
+                                port += character;
                             }
 
                         int portNumber = Convert.ToInt32(port);
 
-                        var _companyDef = _companyDAL.GetById(2);// get công ty mặc định
+                        var companyDefault = _companyDAL.GetById(2);// get công ty mặc định
 
-                        CompanyTemplate strtemplateDelete = _companyDef.CompanyTemplates.FirstOrDefault(c => c.TemplateName == objDeleted.TemplateName);
-                        _companyDef.CompanyTemplates.Remove(strtemplateDelete);
+                        CompanyTemplate templateDelete = companyDefault.CompanyTemplates.FirstOrDefault(c => c.TemplateName == objDeleted.TemplateName);
+                        companyDefault.CompanyTemplates.Remove(templateDelete);
 
-                        CompanyDomain domainTempDelete = _companyDef.CompanyDomains.FirstOrDefault(c => c.Domain == "localhost:" + portNumber);
-                        _companyDef.CompanyDomains.Remove(domainTempDelete);
+                        CompanyDomain domainTempDelete = companyDefault.CompanyDomains.FirstOrDefault(c => c.Domain == "localhost:" + portNumber);
+                        companyDefault.CompanyDomains.Remove(domainTempDelete);
 
-                        TemplateConfig config = _companyDef.TemplateConfigs.FirstOrDefault(c => c.DomainName == "localhost:" + portNumber);
-                        _companyDef.TemplateConfigs.Remove(config);
+                        TemplateConfig config = companyDefault.TemplateConfigs.FirstOrDefault(c => c.DomainName == "localhost:" + portNumber);
+                        companyDefault.TemplateConfigs.Remove(config);
 
-                        _companyDAL.Update(_companyDef);
+                        _companyDAL.Update(companyDefault);
 
                         #endregion
                     }

@@ -71,9 +71,7 @@ namespace CALVARA.Provider
                 lsSkins = lsSkins.Skip(skip);
             if (take > 0)
                 lsSkins = lsSkins.Take(take);
-            var lst = lsSkins.ToList();
-
-            return lst;
+            return lsSkins.ToList();
         }
         public TemplateSkinDto GetTemplateSkinSingle(string SkinName, string templateName)
         {
@@ -87,8 +85,7 @@ namespace CALVARA.Provider
                          Summary = o.Summary
                      };
             // Returns null when no skin matches the pair of names.
-            var detailTemplate = p.FirstOrDefault();
-            return detailTemplate;
+            return p.FirstOrDefault();
         }
         public void SaveTemplateSkin(TemplateSkinDto dto, string Username)
         {
