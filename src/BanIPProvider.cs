@@ -31,12 +31,11 @@ namespace CALVARA.Provider
         {
             var banip = _banIPDAL.GetById(IP);
             // A missing entry yields empty IP and Note strings, never null.
-            var ipDto = new BanIPDto()
+            return new BanIPDto()
             {
                 IP = banip == null ? "" : banip.IP,
                 Note = banip == null ? "" : banip.Note
             };
-            return ipDto;
         }
 
         public void deleteIP(string id, int companyId)

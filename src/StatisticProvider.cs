@@ -24,8 +24,7 @@ namespace CALVARA.Provider
         {
             try
             {
-                var dt = SqlSupport.ExecuteDataset(false, CommandType.StoredProcedure, "spThongKe_Edit").Tables[0];
-                return dt;
+                return SqlSupport.ExecuteDataset(false, CommandType.StoredProcedure, "spThongKe_Edit").Tables[0];
             }
             catch (Exception ex)
             {
@@ -40,7 +39,7 @@ namespace CALVARA.Provider
             {
                 var query = _statisticDAL.GetAll();
                 int count = query.Count();
-                TB_ThongKe last = null, repo = null;
+                TB_ThongKe last = null, yesterday = null;
                 // With no records there is no latest one to compare, so the first visit opens a
                 // record.
                 if (count == 0)
@@ -63,11 +62,11 @@ namespace CALVARA.Provider
                     {
                         _statisticDAL.Add(last = new TB_ThongKe() { SoTruyCap = 1, ThoiGian = DateTime.Now });
                     }
-                    repo = query.FirstOrDefault(tk => tk.ThoiGian.Date == DateTime.Now.Date.AddDays(-1));
+                    yesterday = query.FirstOrDefault(tk => tk.ThoiGian.Date == DateTime.Now.Date.AddDays(-1));
                 }
                 SaveChanges();
                 // Hôm nay và hôm qua (nếu có)
-                return new[] { last, repo }.Where(tk => tk != null).Select(tk => new StatisticDto { ThoiGian = tk.ThoiGian, SoTruyCap = tk.SoTruyCap }).ToList();
+                return new[] { last, yesterday }.Where(tk => tk != null).Select(tk => new StatisticDto { ThoiGian = tk.ThoiGian, SoTruyCap = tk.SoTruyCap }).ToList();
             }
             catch (Exception ex)
             {
