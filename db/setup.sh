@@ -10,6 +10,10 @@ fi
 pg_lsclusters -h | grep -q '^15 *main' || pg_createcluster 15 main >/dev/null
 started=""
 if ! pg_lsclusters -h | grep -q '^15 *main .*online'; then
+    # A postmaster killed outright leaves its socket lock, and may linger as a zombie; clear that lock.
+    lock=/var/run/postgresql/.s.PGSQL.5432.lock
+    pid=$(head -n 1 "$lock" 2>/dev/null || true)
+    if [ -n "$pid" ] && ! ps -o stat= -p "$pid" | grep -qv Z; then rm -f "$lock"; fi
     pg_ctlcluster 15 main start
     started="started"
 fi
